@@ -158,7 +158,7 @@ public class Game {
     var rings = generator.objectPool.Where(g => g.activeSelf).Select(Ring);
     float turn = 360 / MathF.PI * MathF.Atan2(environment.rotation.y, environment.rotation.w);
     return FormattableString.Invariant(
-      $"score {Shown("scoreText")} | high {Shown("highScoreText")} | alive {player.alive} | tower {environment.position.y:0.00} turn {turn:0} | camera {camera.position.y:0.00} | overlay {overlay.activeSelf} | rings {string.Join(" ", rings)}");
+      $"score {Shown("scoreText")} | high {Shown("highScoreText")} | alive {player.alive} | tower {environment.position.y:0.00} turn {turn:0} | camera {camera.position.y:0.00} | overlay {overlay.activeSelf} | flash {flash.activeSelf} | rings {string.Join(" ", rings)}");
   }
 
   // A ring's segments: # solid, . gap, x death chunk.
