@@ -108,8 +108,9 @@ public class GameTests {
       ring.SetActive(false);
       ring.SetActive(true);
       var shown = Game.Ring(ring);
-      chunks += shown.Count(c => c == 'x');
-      Assert.InRange(shown.Count(c => c == 'x'), 0, i < 500 ? 0 : 2);
+      int count = shown.Count(c => c == 'x');
+      Assert.InRange(count, 0, i < 500 ? 0 : 2);
+      chunks += count;
       gaps[shown.Replace('x', '#')]++;
     }
     Assert.Equal(new[] { 600, 300, 100 }, gaps.Values.Select(n => (int)Math.Round(n / 50.0) * 50));
