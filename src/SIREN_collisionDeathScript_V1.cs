@@ -59,7 +59,7 @@ public class SIREN_collisionDeathScript_V1 : MonoBehaviour {
   void LateUpdate() {
     if (deathCameraPan) {
       _camera.localPosition = Vector3.Lerp(_camera.localPosition, new Vector3(cameraDeathPos.x + deathPanTargetPos.x, cameraDeathPos.y + deathPanTargetPos.y, cameraDeathPos.z + deathPanTargetPos.z), deathPanSpeed * Time.deltaTime);
-      _camera.localRotation = Quaternion.Lerp(_camera.localRotation, new Quaternion(cameraDeathRot.x + deathpanTargetRot.x, cameraDeathRot.y + deathpanTargetRot.y, cameraDeathRot.z + deathpanTargetRot.z, _camera.localRotation.w), deathPanSpeed * Time.deltaTime);
+      _camera.localRotation = Quaternion.Lerp(_camera.localRotation, cameraDeathRot * deathpanTargetRot, deathPanSpeed * Time.deltaTime);
     }
   }
 }

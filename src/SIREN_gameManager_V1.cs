@@ -17,7 +17,7 @@ public class SIREN_gameManager_V1 : MonoBehaviour {
 
   void OnLevelWasLoaded(int level) {
     if (level == 0 && name == "gameManagerDDOL") {
-      Destroy(GameObject.Find("GameManager"));
+      DestroyImmediate(GameObject.Find("GameManager"));
       if(Heyzap.HZVideoAd.IsAvailable()) {
           Heyzap.HZVideoAd.Show();
       } else {

@@ -37,6 +37,7 @@ public class SIREN_playerControls_V1 : MonoBehaviour {
     if (alive) {
       if (Input.GetMouseButtonDown(0)) {
         firstXPos = Input.mousePosition.x;
+        xFingerDistScreenPercent = 0;
       } else if (Input.GetMouseButtonUp(0)) {
         compoundingPerent += xFingerDistScreenPercent;
       } else if (Input.GetMouseButton(0)) {

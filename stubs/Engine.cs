@@ -122,9 +122,12 @@ namespace UnityEngine {
   public class Object {
     public virtual string name { get; set; }
 
+    // Takes effect at once here; the engine defers it to the frame's end.
     public static void Destroy(Object o) {
       if (o is GameObject g) { Engine.Remove(g); g.transform.Attach(null); }
     }
+
+    public static void DestroyImmediate(Object o) => Destroy(o);
 
     public static void DontDestroyOnLoad(Object o) => ((o as Component)?.gameObject ?? (GameObject)o).keep = true;
 
