@@ -154,12 +154,14 @@ public class Game {
   }
 
   public string Status() {
-    string Shown(string name) => GameObject.Find(name).GetComponent<Text>().text;
     var rings = generator.objectPool.Where(g => g.activeSelf).Select(Ring);
     float turn = 360 / MathF.PI * MathF.Atan2(environment.rotation.y, environment.rotation.w);
     return FormattableString.Invariant(
       $"score {Shown("scoreText")} | high {Shown("highScoreText")} | alive {player.alive} | tower {environment.position.y:0.00} turn {turn:0} | camera {camera.position.y:0.00} | overlay {overlay.activeSelf} | flash {flash.activeSelf} | rings {string.Join(" ", rings)}");
   }
+
+  // The text that a named object shows.
+  public static string Shown(string name) => GameObject.Find(name).GetComponent<Text>().text;
 
   // A ring's segments: # solid, . gap, x death chunk.
   public static string Ring(GameObject ring) {

@@ -21,7 +21,6 @@ public class GameTests {
     game = new Game();
   }
 
-  static string Shown(string name) => GameObject.Find(name).GetComponent<Text>().text;
   static SIREN_gameManager_V1 Manager => GameObject.FindWithTag("GameManager").GetComponent<SIREN_gameManager_V1>();
   Rigidbody Body => game.environment.GetComponent<Rigidbody>();
   float CameraOffset => game.camera.position.y - game.environment.position.y;
@@ -35,7 +34,7 @@ public class GameTests {
     PlayerPrefs.SetInt("HighScore", 7);
     game = new Game();
     Assert.Equal("gameManagerDDOL", Manager.name);
-    Assert.Equal(("0", "7"), (Shown("scoreText"), Shown("highScoreText")));
+    Assert.Equal(("0", "7"), (Game.Shown("scoreText"), Game.Shown("highScoreText")));
     Assert.True(FB.IsInitialized);
     foreach (var line in new[] { "Facebook: app activated", "HZVideoAd fetched", "banner shown at bottom" })
       Assert.Contains(line, console.ToString());
@@ -47,7 +46,7 @@ public class GameTests {
     Manager.score = 5;
     Play("tap");
     Assert.False(game.overlay.activeSelf);
-    Assert.Equal("0", Shown("scoreText"));
+    Assert.Equal("0", Game.Shown("scoreText"));
   }
 
   [Fact]
@@ -69,7 +68,7 @@ public class GameTests {
   [Fact]
   public void PassingALevelScoresOnceSavesTheHighScoreLowersTheCameraAndLaysARing() {
     Play("tap", "pass", "pass");
-    Assert.Equal(("1", 1), (Shown("scoreText"), PlayerPrefs.GetInt("HighScore")));
+    Assert.Equal(("1", 1), (Game.Shown("scoreText"), PlayerPrefs.GetInt("HighScore")));
     Assert.Equal(-12f, game.generator.objectPool[3].transform.localPosition.y, 3);
     Play("wait 1.1");
     Assert.Equal(1.25f, CameraOffset, 3);
@@ -86,7 +85,7 @@ public class GameTests {
   [Fact]
   public void TheFirstLevelScoresOnlyWithTheTowerAboveMinusOne() {
     Play("tap", "bounce", "wait 0.3", "pass");
-    Assert.Equal("0", Shown("scoreText"));
+    Assert.Equal("0", Game.Shown("scoreText"));
   }
 
   [Fact]
@@ -94,7 +93,7 @@ public class GameTests {
     PlayerPrefs.SetInt("HighScore", 5);
     game = new Game();
     Play("tap", "pass");
-    Assert.Equal((5, "5"), (PlayerPrefs.GetInt("HighScore"), Shown("highScoreText")));
+    Assert.Equal((5, "5"), (PlayerPrefs.GetInt("HighScore"), Game.Shown("highScoreText")));
   }
 
   [Fact]
@@ -177,10 +176,10 @@ public class GameTests {
     Assert.Same(manager, Manager);
     Assert.NotSame(environment, game.environment);
     Assert.Null(GameObject.Find("GameManager") ?? GameObject.Find("adScript"));
-    Assert.Equal("1", Shown("scoreText"));
+    Assert.Equal("1", Game.Shown("scoreText"));
     Assert.Contains("HZVideoAd shown\nHeyzap: HZInterstitialAd shown", console.ToString());
     Play("tap");
-    Assert.Equal("0", Shown("scoreText"));
+    Assert.Equal("0", Game.Shown("scoreText"));
     environment = game.environment;
     Play("r");
     Assert.NotSame(environment, game.environment);
