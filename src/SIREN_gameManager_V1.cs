@@ -32,7 +32,7 @@ public class SIREN_gameManager_V1 : MonoBehaviour {
     name = "gameManagerDDOL";
     PseudoStart();
 
-    Heyzap.HeyzapAds.Start("YOUR_HEYZAP_PUBLISHER_ID", 0);
+    Heyzap.HeyzapAds.Start("YOUR_HEYZAP_PUBLISHER_ID", Heyzap.HeyzapAds.FLAG_NO_OPTIONS);
     Heyzap.HZVideoAd.Fetch();
     var bannerOptions = new Heyzap.HZBannerShowOptions();
     bannerOptions.Position = "bottom";
