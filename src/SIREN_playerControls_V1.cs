@@ -16,7 +16,7 @@ public class SIREN_playerControls_V1 : MonoBehaviour {
 
   float firstXPos;
   float xFingerDistScreenPercent;
-  float compoundingPerent;
+  float compoundingPercent;
 
   public Transform _cylinder;
 
@@ -39,10 +39,10 @@ public class SIREN_playerControls_V1 : MonoBehaviour {
         firstXPos = Input.mousePosition.x;
         xFingerDistScreenPercent = 0;
       } else if (Input.GetMouseButtonUp(0)) {
-        compoundingPerent += xFingerDistScreenPercent;
+        compoundingPercent += xFingerDistScreenPercent;
       } else if (Input.GetMouseButton(0)) {
         xFingerDistScreenPercent = (firstXPos - Input.mousePosition.x) / Screen.width;
-        environmentRb.MoveRotation(Quaternion.Euler(0, (xFingerDistScreenPercent + compoundingPerent) * 270, 0));
+        environmentRb.MoveRotation(Quaternion.Euler(0, (xFingerDistScreenPercent + compoundingPercent) * 270, 0));
       }
     }
 
