@@ -52,9 +52,6 @@ public class SIREN_adScript_V1 : MonoBehaviour
 	
 	private void OnGUI()
 	{
-		GUIStyle s = new GUIStyle();
-		s.fontSize = 32;
-		
 		// The three buttons are 256 by 128, centred horizontally, with tops at 40%, 50% plus 64 px
 		// and 67% of screen height.
 		if (GUI.Button(new Rect(Screen.width / 2 - 128, Screen.height / 2.5f, 256, 128), "INTERSTITIAL AD"))

@@ -237,7 +237,6 @@ namespace UnityEngine {
   public class MeshRenderer : Behaviour { }
   public class Collision { }
   public class Texture { }
-  public class GUIStyle { public int fontSize; }
   public enum KeyCode { R }
 
   public class WaitForSeconds {
