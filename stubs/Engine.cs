@@ -99,6 +99,7 @@ namespace UnityEngine {
       map[original] = copy;
       map[original.transform] = copy.transform;
       copy.transform.localRotation = original.transform.localRotation;
+      (copy.transform.localPosition, copy.transform.localScale) = (original.transform.localPosition, original.transform.localScale);
       foreach (var c in original.comps.Where(c => !(c is Transform))) {
         var n = (Component)Activator.CreateInstance(c.GetType());
         n.gameObject = copy;
